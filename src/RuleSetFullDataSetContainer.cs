@@ -8,7 +8,6 @@ using Velneto.RISr2.r2Common.ControlIntercept;
 using Velneto.RISr2.Lib.LogWriter;
 using Velneto.RISr2.r2Common.Logging;
 using Velneto.RISr2.r2Common.Utils;
-using Velneto.RISr2.Common.RulesEngine;
 using Velneto.RISr2.Datastore;
 using Velneto.RISr2.Datastore.WebReference;
 

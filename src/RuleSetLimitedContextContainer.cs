@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 
-using Qualerex.RulesEngine.Common;
 using Velneto.RISr2;
 using Velneto.RISr2.Configuration;
 using Velneto.RISr2.Datastore;
