@@ -179,9 +179,12 @@ namespace Velneto.RISr2.r2Common.Controls
 {
     public static class MessageBoxCS
     {
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, bool rightToLeft)
+        /// <summary>
+        /// What the host does with the last flag is not known from its callers; it is ignored here.
+        /// </summary>
+        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, bool flag)
         {
-            return MessageBox.Show(text, caption, buttons, icon, MessageBoxDefaultButton.Button1, rightToLeft ? MessageBoxOptions.RtlReading | MessageBoxOptions.RightAlign : 0);
+            return MessageBox.Show(text, caption, buttons, icon);
         }
     }
 }
