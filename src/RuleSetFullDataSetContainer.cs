@@ -404,6 +404,8 @@ namespace Qualerex.RulesEngine.Client
                 mi.Invoke(windowObject, new object[] { selectedLabelsOrForm, copies, printer });
 
                 windowObject.ShowDialog();
+
+                windowObject.Dispose();
             }
             catch (Exception ex)
             {
@@ -633,10 +635,12 @@ namespace Qualerex.RulesEngine.Client
             return result;
         }
 
+        // One generator for all calls: generators created together from the clock give the same numbers.
+        private static readonly Random rand = new Random();
+
         public bool IsSelectedBasedOnPercent(decimal percentToSelect)
         {
             //introduce random number in scale of 0-99.999 and see if it's above percentage
-            Random rand = new Random();
             // Next(0, 100000) returns 0..99999, and dividing by 1000m gives 0.000..99.999 in steps
             // of 0.001. A percentage of 0 never selects, 100 or more always selects, and 25
             // selects about one call in four.
@@ -778,12 +782,12 @@ namespace Qualerex.RulesEngine.Client
 
         /// <summary>
         /// Fails when two rows share an SPS_ID within the same table. The same id across the two
-        /// tables is allowed, deleted rows are not filtered out, and null ids group together.
+        /// tables is allowed, deleted rows are left out, and null ids group together.
         /// </summary>
         public bool IsOneProcedurePerStudy()
         {
             //Group by SPS_ID
-            var importedStudyGroup = _dataContainer.orderDetail.IMPORTED_STUDY.AsEnumerable().GroupBy(importedRow => importedRow["SPS_ID"]);
+            var importedStudyGroup = _dataContainer.orderDetail.IMPORTED_STUDY.Select("", "", DataViewRowState.CurrentRows).GroupBy(importedRow => importedRow["SPS_ID"]);
             foreach (var group in importedStudyGroup)
             {
                 if (group.Count() > 1)
@@ -792,7 +796,7 @@ namespace Qualerex.RulesEngine.Client
                 }
             }
 
-            var reviewedStudyGroup = _dataContainer.orderDetail.REVIEWED_STUDY.AsEnumerable().GroupBy(reviewRow => reviewRow["SPS_ID"]);
+            var reviewedStudyGroup = _dataContainer.orderDetail.REVIEWED_STUDY.Select("", "", DataViewRowState.CurrentRows).GroupBy(reviewRow => reviewRow["SPS_ID"]);
             foreach (var group in reviewedStudyGroup)
             {
                 if (group.Count() > 1)
@@ -821,6 +825,10 @@ namespace Qualerex.RulesEngine.Client
             StringBuilder ts = new StringBuilder();
             foreach (Velneto.RISr2.Datastore.WebReference.SPSDetail.SPSRow spsRow in _dataContainer.spsDetail.SPS.Rows)
             {
+                if (spsRow.RowState == DataRowState.Deleted)
+                {
+                    continue;
+                }
                 // The key is formatted straight into the filter expression, so it relies on the
                 // key being numeric.
                 DataRow[] rs = roleXStudy.ROLE_X_STUDY.Select(String.Format("{0} = {1}", roleXStudy.ROLE_X_STUDY.STUDYColumn.ColumnName, spsRow.SPS_CODE_KEY));

@@ -177,8 +177,7 @@ namespace Qualerex.RulesEngine.Client
                         var secondRowKeys = from DataRow secRows in lookupRows.AsEnumerable()
                                             where secRows.Field<Decimal?>(joinKeyColumnName) != null
                                             select secRows.Field<Decimal>(joinKeyColumnName).ToString();
-                        // If every join value is null, lookupRows stays as the primary rows and
-                        // values are compared against the primary table.
+                        // If every join value is null, no secondary row matches.
                         if (secondRowKeys.Any())
                         {
                             keysList = string.Join(",", secondRowKeys.ToArray());
@@ -190,6 +189,10 @@ namespace Qualerex.RulesEngine.Client
                             {
                                 lookupRows = datasetprimary.Tables[secondaryLookupTableName].Select(datasetprimary.Tables[secondaryLookupTableName].PrimaryKey[0] + " in (" + keysList + ")");
                             }
+                        }
+                        else
+                        {
+                            lookupRows = new DataRow[0];
                         }
                     }
                     if (lookupRows.Length > 0)

@@ -50,7 +50,7 @@ namespace Qualerex.RulesEngine.Tests
 
             Assert.True(full.SearchInLookupTables.IsKeysInLookupValuesList("MODALITY", "MODALITY", "ORG_STRUCTURE_KEY", "30", pps, "MODALITY_KEY"));
             Assert.False(Full("<PPS />").SearchInLookupTables.ModalityType("CT"));
-            Assert.True(noJoin.SearchInLookupTables.IsKeysInLookupValuesList("MODALITY", "MODALITY", "MODALITYTYPE", "MODALITY_TYPE", "MODALITY_TYPE_KEY", "ORG_STRUCTURE_KEY", "31", noJoin.DataContainer.ppsDetail.PPS, "MODALITY_KEY"));
+            Assert.False(noJoin.SearchInLookupTables.IsKeysInLookupValuesList("MODALITY", "MODALITY", "MODALITYTYPE", "MODALITY_TYPE", "MODALITY_TYPE_KEY", "ORG_STRUCTURE_KEY", "31", noJoin.DataContainer.ppsDetail.PPS, "MODALITY_KEY"));
         }
 
         [Fact]

@@ -164,6 +164,8 @@ namespace Qualerex.RulesEngine.Tests
 
             unassociated.DataContainer.orderDetail.REVIEWED_STUDY[0].Delete();
             Assert.True(unassociated.ImportStudy.CheckForAssociation());
+            duplicate.DataContainer.orderDetail.IMPORTED_STUDY[0].Delete();
+            Assert.True(duplicate.ImportStudy.IsOneProcedurePerStudy());
         }
 
         [Fact]
@@ -174,6 +176,9 @@ namespace Qualerex.RulesEngine.Tests
 
             Assert.Equal("CT Head, MR Knee", Full(sps).SchedulingUtils.GetResourceSpsDescriptions());
             Assert.Equal("", Full("<SPS><SPS_CODE_KEY>12</SPS_CODE_KEY></SPS>").SchedulingUtils.GetResourceSpsDescriptions());
+            var deleted = Full(sps);
+            deleted.DataContainer.spsDetail.SPS[0].Delete();
+            Assert.Equal("MR Knee", deleted.SchedulingUtils.GetResourceSpsDescriptions());
         }
 
         [Fact]
