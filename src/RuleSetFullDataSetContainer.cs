@@ -424,7 +424,7 @@ namespace Qualerex.RulesEngine.Client
                 // an IndexOutOfRangeException is thrown.
                 if (DataContainer.orderDetail.ORDERS[0].IsJUSTIFICATION_STATUS_KEYNull() == true)
                 {
-                    return (decimal?)null;
+                    return null;
                 }
 
                 return DataContainer.orderDetail.ORDERS[0].JUSTIFICATION_STATUS_KEY;
@@ -544,7 +544,7 @@ namespace Qualerex.RulesEngine.Client
 
         public PatientDetail.PERSONRow PatientData
         {
-            get { return (PatientDetail.PERSONRow)(DataContainer.patientDetail.PERSON[0]); }
+            get { return DataContainer.patientDetail.PERSON[0]; }
         }
 
         /// <summary>
@@ -582,7 +582,7 @@ namespace Qualerex.RulesEngine.Client
             {
                 // Compares against the configured status key. A null key gives false unless that
                 // configuration value is itself null.
-                return (JustificationStatusKey == (decimal?)GUIConfiguration.getInstance().OrderJustificationRequiredStatusKey);
+                return (JustificationStatusKey == GUIConfiguration.getInstance().OrderJustificationRequiredStatusKey);
             }
 
             set
@@ -594,7 +594,7 @@ namespace Qualerex.RulesEngine.Client
                 {
                     if (DataContainer.orderDetail.ORDERS[0].IsJUSTIFICATION_STATUS_KEYNull() == true)
                     {
-                        JustificationStatusKey = (decimal?)GUIConfiguration.getInstance().OrderJustificationRequiredStatusKey;
+                        JustificationStatusKey = GUIConfiguration.getInstance().OrderJustificationRequiredStatusKey;
                     }
                 }
             }
@@ -644,7 +644,7 @@ namespace Qualerex.RulesEngine.Client
             // Next(0, 100000) returns 0..99999, and dividing by 1000m gives 0.000..99.999 in steps
             // of 0.001. A percentage of 0 never selects, 100 or more always selects, and 25
             // selects about one call in four.
-            return Convert.ToDecimal(rand.Next(0, 100000) / 1000m) < percentToSelect;
+            return rand.Next(0, 100000) / 1000m < percentToSelect;
 
         }
 

@@ -244,7 +244,7 @@ namespace Qualerex.RulesEngine.Client
         {
             // Goes from the PPS modality key to MODALITY, then through MODALITY_TYPE_KEY to
             // MODALITY_TYPE, and compares its CODE.
-            return IsKeysInLookupValuesList("MODALITY", "MODALITY", "MODALITYTYPE", "MODALITY_TYPE", "MODALITY_TYPE_KEY", "CODE", modalityTypeNameList,  (DataTable)_dataContainer.ppsDetail.PPS, "MODALITY_KEY" );
+            return IsKeysInLookupValuesList("MODALITY", "MODALITY", "MODALITYTYPE", "MODALITY_TYPE", "MODALITY_TYPE_KEY", "CODE", modalityTypeNameList,  _dataContainer.ppsDetail.PPS, "MODALITY_KEY" );
         }
 
         /// <summary>
@@ -254,7 +254,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool SpsCode(string spsCodeDescriptionList)
         {
-            return IsKeysInLookupValuesList("SPSCODES", "SPS_CODE", "", "", "" , "DESCRIPTION", spsCodeDescriptionList, (DataTable)_dataContainer.ppsDetail.PPS, "PPS_CODE_KEY");
+            return IsKeysInLookupValuesList("SPSCODES", "SPS_CODE", "", "", "" , "DESCRIPTION", spsCodeDescriptionList, _dataContainer.ppsDetail.PPS, "PPS_CODE_KEY");
         }
 
         /// <summary>
@@ -264,7 +264,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool OrderingOrganization( string orderingOrganizationCodeList )
         {           
-            return IsKeysInLookupValuesList("ORDERINGORGANIZATION", "ORDERING_ORGANIZATION", "", "", "", "CODE", orderingOrganizationCodeList, (DataTable)_dataContainer.orderDetail.ORDERS, "ORDERING_ORGANIZATION_KEY");
+            return IsKeysInLookupValuesList("ORDERINGORGANIZATION", "ORDERING_ORGANIZATION", "", "", "", "CODE", orderingOrganizationCodeList, _dataContainer.orderDetail.ORDERS, "ORDERING_ORGANIZATION_KEY");
         }
 
         /// <summary>
@@ -274,7 +274,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool PatientClass(string patientClassList)
         {
-            return IsKeysInLookupValuesList("PATIENTCLASS", "PATIENT_CLASS", "", "", "", "CODE", patientClassList, (DataTable)_dataContainer.visitDetail.VISIT, "PATIENT_CLASS_KEY");
+            return IsKeysInLookupValuesList("PATIENTCLASS", "PATIENT_CLASS", "", "", "", "CODE", patientClassList, _dataContainer.visitDetail.VISIT, "PATIENT_CLASS_KEY");
         }
 
         /// <summary>
@@ -284,7 +284,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool MessagePriority(string messagePriorityList)
         {
-            return IsKeysInLookupValuesList("MESSAGEPRIORITY", "MESSAGE_PRIORITY", "", "", "", "NAME", messagePriorityList, (DataTable)_dataContainer.messageDetail.MESSAGE, "MESSAGE_PRIORITY_KEY");
+            return IsKeysInLookupValuesList("MESSAGEPRIORITY", "MESSAGE_PRIORITY", "", "", "", "NAME", messagePriorityList, _dataContainer.messageDetail.MESSAGE, "MESSAGE_PRIORITY_KEY");
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace Qualerex.RulesEngine.Client
         {
             // Goes from the report's resource key to RESOURCE_ID, then through PERSON_KEY to
             // APPLICATION_USER, and compares its USERID.
-            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  (DataTable)_dataContainer.reportDetail.REPORT, "APPROVED_BY_RESOURCE_ID_KEY");
+            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  _dataContainer.reportDetail.REPORT, "APPROVED_BY_RESOURCE_ID_KEY");
         }
 
         /// <summary>
@@ -306,7 +306,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool ReportSigned1ByUser(string userList)
         {
-            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  (DataTable)_dataContainer.reportDetail.REPORT, "VERIFIED1_BY_RESOURCE_ID_KEY");
+            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  _dataContainer.reportDetail.REPORT, "VERIFIED1_BY_RESOURCE_ID_KEY");
         }
 
         /// <summary>
@@ -316,7 +316,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool ReportSigned2ByUser(string userList)
         {
-            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  (DataTable)_dataContainer.reportDetail.REPORT, "VERIFIED2_BY_RESOURCE_ID_KEY");
+            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  _dataContainer.reportDetail.REPORT, "VERIFIED2_BY_RESOURCE_ID_KEY");
         }
 
         /// <summary>
@@ -326,7 +326,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool ReportSigned3ByUser(string userList)
         {
-            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  (DataTable)_dataContainer.reportDetail.REPORT, "VERIFIED3_BY_RESOURCE_ID_KEY");
+            return IsKeysInLookupValuesList("PERSONRESOURCE", "RESOURCE_ID", "APPLICATIONUSER", "APPLICATION_USER", "PERSON_KEY", "USERID", userList,  _dataContainer.reportDetail.REPORT, "VERIFIED3_BY_RESOURCE_ID_KEY");
         }
 
         /// <summary>
