@@ -481,13 +481,9 @@ namespace Qualerex.RulesEngine.Client
                     return null;
                 }
 
-                int? patientAgeInMonths = 0;
-
-                patientAgeInMonths = this.PatientAgeInMonths;
-
                 // Integer division of the nullable month count truncates toward zero, so 167
                 // months gives 13 years and 11 months gives 0.
-                return (patientAgeInMonths / 12);
+                return (this.PatientAgeInMonths / 12);
             }
         }
 
@@ -508,18 +504,16 @@ namespace Qualerex.RulesEngine.Client
         {
             get
             {
-                bool isPregnant = false;
                 try
                 {
                     // A null, missing or unreadable PREGNANT value makes the catch return false.
                     // Only "Y" in any letter case counts as true.
-                    isPregnant = DataContainer.orderDetail.ORDERS[0]["PREGNANT"].ToString().ToUpper() == "Y";
-                    return isPregnant;
+                    return DataContainer.orderDetail.ORDERS[0]["PREGNANT"].ToString().ToUpper() == "Y";
                 }
                 catch (Exception)
                 {
                 }
-                return isPregnant;
+                return false;
             }
         }
 
@@ -527,18 +521,16 @@ namespace Qualerex.RulesEngine.Client
         {
             get
             {
-                bool isPacemaker = false;
                 try
                 {
                     // Same rule as for pregnancy: only "Y", case-insensitive, counts, and anything
                     // else or an error gives false.
-                    isPacemaker = DataContainer.patientDetail.PATIENT[0]["PACEMAKER_PATIENT"].ToString().ToUpper() == "Y";
-                    return isPacemaker;
+                    return DataContainer.patientDetail.PATIENT[0]["PACEMAKER_PATIENT"].ToString().ToUpper() == "Y";
                 }
                 catch (Exception)
                 {
                 }
-                return isPacemaker;
+                return false;
             }
         }
 
@@ -618,21 +610,17 @@ namespace Qualerex.RulesEngine.Client
 
         public decimal? GetValueAsNumber(object data)
         {
-            decimal? result = RuleSetDataContainerHelper.GetValueAsNumber(data);
-
-            return result;
+            return RuleSetDataContainerHelper.GetValueAsNumber(data);
         }
 
         public string GetValueAsString(object data)
         {
-            string result = RuleSetDataContainerHelper.GetValueAsString(data);
-            return result;
+            return RuleSetDataContainerHelper.GetValueAsString(data);
         }
 
         public DateTime? GetValueAsDateTime(object data)
         {
-            DateTime? result = RuleSetDataContainerHelper.GetValueAsDateTime(data);
-            return result;
+            return RuleSetDataContainerHelper.GetValueAsDateTime(data);
         }
 
         // One generator for all calls: generators created together from the clock give the same numbers.
@@ -754,8 +742,7 @@ namespace Qualerex.RulesEngine.Client
         {
             // The CurrentRows filter excludes deleted rows, so at least one live reviewed or
             // imported study must exist for this to pass.
-            bool bSucceed = ((_dataContainer.orderDetail.REVIEWED_STUDY.Select("", "", DataViewRowState.CurrentRows).Count() > 0) || (_dataContainer.orderDetail.IMPORTED_STUDY.Select("", "", DataViewRowState.CurrentRows).Count() > 0));
-            return bSucceed;
+            return ((_dataContainer.orderDetail.REVIEWED_STUDY.Select("", "", DataViewRowState.CurrentRows).Count() > 0) || (_dataContainer.orderDetail.IMPORTED_STUDY.Select("", "", DataViewRowState.CurrentRows).Count() > 0));
         }
 
         /// <summary>
@@ -839,8 +826,7 @@ namespace Qualerex.RulesEngine.Client
                 }
             }
             // Strips the trailing ", " separator. No matching study gives an empty string.
-            string studyDescriptions = ts.ToString().TrimEnd(new char[] { ',', ' ' });
-            return studyDescriptions;
+            return ts.ToString().TrimEnd(new char[] { ',', ' ' });
         }
     }
 

@@ -145,20 +145,17 @@ namespace Qualerex.RulesEngine.Client
 
 		public decimal? GetValueAsNumber(object data)
 		{
-			var result = RuleSetDataContainerHelper.GetValueAsNumber(data);
-			return result;
+			return RuleSetDataContainerHelper.GetValueAsNumber(data);
 		}
 
 		public string GetValueAsString(object data)
 		{
-			var result = RuleSetDataContainerHelper.GetValueAsString(data);
-			return result;
+			return RuleSetDataContainerHelper.GetValueAsString(data);
 		}
 
 		public DateTime? GetValueAsDateTime(object data)
 		{
-			var result = RuleSetDataContainerHelper.GetValueAsDateTime(data);
-			return result;
+			return RuleSetDataContainerHelper.GetValueAsDateTime(data);
 		}
 		#endregion
 		

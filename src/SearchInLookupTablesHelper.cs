@@ -145,8 +145,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool IsKeysInLookupValuesList(string primaryLookupName, string primaryLookupTableName, string secondaryLookupName, string secondaryLookupTableName, string joinKeyColumnName, string valueColumnName, string values, DataTable referencedTable, string keyColumnName)
         {
-            DataSet datasetprimary = new DataSet();
-            datasetprimary = RISDataStore.getInstance().getLookupTable(primaryLookupName);
+            DataSet datasetprimary = RISDataStore.getInstance().getLookupTable(primaryLookupName);
             // Only current rows with a non-null key are used; deleted rows and empty keys are
             // ignored.
             var referencedKeysRows =
@@ -167,7 +166,6 @@ namespace Qualerex.RulesEngine.Client
                     // table is looked up in the primary set.
                     if (!string.IsNullOrEmpty(secondaryLookupName))
                     {
-                        datasetsecondary = new DataSet();
                         datasetsecondary = RISDataStore.getInstance().getLookupTable(secondaryLookupName);
                     }
                     if (!string.IsNullOrEmpty(secondaryLookupTableName))
@@ -340,8 +338,7 @@ namespace Qualerex.RulesEngine.Client
         /// <returns></returns>
         public bool IsKeysInSiteLookupTableValuesList(string lookupName, DataTable referencedTable, string referencedFieldName, string valuesList, string valuesField)
         {
-            DataSet datasetprimary = new DataSet();
-            datasetprimary = RISDataStore.getInstance().getLookupTable(lookupName);
+            DataSet datasetprimary = RISDataStore.getInstance().getLookupTable(lookupName);
             // The lookup set's first table must exist and be non-empty, or the result is false.
             if (datasetprimary.Tables.Count > 0 && datasetprimary.Tables[0].Rows.Count > 0)
             {
