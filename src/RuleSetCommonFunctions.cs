@@ -67,8 +67,8 @@ namespace Qualerex.RulesEngine.Client
             RISDataStore lookupData = RISDataStore.getInstance();
             // Returns a copy, so callers can change the table without touching the shared cached
             // lookup.
-            DataSet testDataSet = lookupData.getLookupTable(lookupSet).Copy();
-            return testDataSet.Tables[0];
+            DataSet lookupDataSet = lookupData.getLookupTable(lookupSet).Copy();
+            return lookupDataSet.Tables[0];
         }
 
         /// <summary>
@@ -80,9 +80,9 @@ namespace Qualerex.RulesEngine.Client
         public static DataTable LookupTable(string lookupSet, string tableName)
         {
             RISDataStore lookupData = RISDataStore.getInstance();
-            DataSet testDataSet = lookupData.getLookupTable(lookupSet).Copy();
+            DataSet lookupDataSet = lookupData.getLookupTable(lookupSet).Copy();
             // Gives null if the named table is not in the set.
-            return testDataSet.Tables[tableName];
+            return lookupDataSet.Tables[tableName];
         }
 
         #endregion

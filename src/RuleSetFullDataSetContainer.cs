@@ -224,11 +224,11 @@ namespace Qualerex.RulesEngine.Client
                         }
 
                     }
-                    foreach (SPSDetail.SPS_ITEMRow spsrequestedProcedure in DataContainer.spsDetail.SPS_ITEM.Rows)
+                    foreach (SPSDetail.SPS_ITEMRow spsItem in DataContainer.spsDetail.SPS_ITEM.Rows)
                     {
                         try
                         {
-                            string code = procedureCodes.PROCEDURE_CODE.FindByPROCEDURE_CODE_KEY(spsrequestedProcedure.PROCEDURE_CODE_KEY).CODE;
+                            string code = procedureCodes.PROCEDURE_CODE.FindByPROCEDURE_CODE_KEY(spsItem.PROCEDURE_CODE_KEY).CODE;
                             _scheduledProcedureItems.ProcedureCodes.Add(code);
                         }
                         catch (Exception)
@@ -297,11 +297,11 @@ namespace Qualerex.RulesEngine.Client
                         }
 
                     }
-                    foreach (PPSDetail.PPS_ITEMRow ppsrequestedProcedure in DataContainer.ppsDetail.PPS_ITEM.Rows)
+                    foreach (PPSDetail.PPS_ITEMRow ppsItem in DataContainer.ppsDetail.PPS_ITEM.Rows)
                     {
                         try
                         {
-                            string code = procedureCodes.PROCEDURE_CODE.FindByPROCEDURE_CODE_KEY(ppsrequestedProcedure.PROCEDURE_CODE_KEY).CODE;
+                            string code = procedureCodes.PROCEDURE_CODE.FindByPROCEDURE_CODE_KEY(ppsItem.PROCEDURE_CODE_KEY).CODE;
                             _performedProcedureItems.ProcedureCodes.Add(code);
                         }
                         catch (Exception)

@@ -117,9 +117,9 @@ namespace Qualerex.RulesEngine.Client
                              join Group in (UserGroup.USER_GROUPRow[])datasetUserGroup.USER_GROUP.Select()
                              on userXgroup.USER_GROUP_KEY equals Group.USER_GROUP_KEY
                              into personGroup
-                             from Group2 in personGroup
-                             where Group2.NAME == userGroupName
-                             select Group2);
+                             from userGroup in personGroup
+                             where userGroup.NAME == userGroupName
+                             select userGroup);
 
             // Any one matching group is enough for true.
             if (GroupList.Count() > 0) 
